@@ -15,6 +15,7 @@ public class AdScriptInterstitial : UnityEngine.MonoBehaviour
 		string iosAdUnit = "ca-app-pub-0000000000000000/INTERSTITIAL_AD_UNIT_ID";
 		string adUnitId = iosAdUnit;
 		this.interstitial = new GoogleMobileAds.Api.InterstitialAd(adUnitId);
+		this.interstitial.OnAdClosed += this.Interstitial_OnAdClosed;
 		this.request = null;
 		if (!UnityEngine.PlayerPrefs.HasKey("consent") || UnityEngine.PlayerPrefs.GetString("consent") == "yes")
 		{

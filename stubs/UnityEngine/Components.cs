@@ -186,6 +186,7 @@ namespace UnityEngine
         public static float GetFloat(string key) { return values.TryGetValue(key, out object v) && v is float f ? f : 0f; }
         public static void SetString(string key, string value) { values[key] = value; }
         public static void SetFloat(string key, float value) { values[key] = value; }
+        public static void DeleteKey(string key) { values.Remove(key); }
     }
 
     public static class Application

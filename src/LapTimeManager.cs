@@ -28,7 +28,7 @@ public class LapTimeManager : MonoBehaviour {
         // milliCount holds tenths of a second, because deltaTime × 10 adds 1 per 0.1 s.
         milliCount += Time.deltaTime * 10;
         milliText.text = string.Empty + milliCount.ToString("f0");
-        if (milliCount >= 9) {
+        if (milliCount >= 10) {
             milliCount = 0;
             secCount++;
         }
@@ -37,7 +37,7 @@ public class LapTimeManager : MonoBehaviour {
         } else {
             secText.text = string.Empty + secCount + ".";
         }
-        if (secCount >= 59) {
+        if (secCount >= 60) {
             secCount = 0;
             minCount++;
         }

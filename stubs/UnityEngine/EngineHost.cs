@@ -21,7 +21,7 @@ namespace UnityEngine
         /// <summary>
         /// Host-side: the length of one frame in seconds.
         /// </summary>
-        public static float frameTime = 0.02f;
+        public static float frameTime = 0.025f;
 
         /// <summary>
         /// Host-side: runs each frame after FixedUpdate, where the engine's physics would move the
@@ -239,7 +239,7 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float fixedDeltaTime { get; internal set; } = 0.02f;
+        public static float fixedDeltaTime { get; internal set; } = 0.025f;
     }
 }
 

@@ -24,6 +24,37 @@ public class TestGame : IDisposable
         LapTimeManager.milliCount = 0f;
     }
 
+    public static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
+
+    public static GameObject Find(string name) { return GameObject.Find(name); }
+
+    public static void Click(string button)
+    {
+        GameObject.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    }
+
+    /// <summary>
+    /// What the physics does when a car drives through a node: OnTriggerEnter, a frame, OnTriggerExit.
+    /// </summary>
+    public static void Pass(GameObject car, int node)
+    {
+        Collider collider = TrackPath.nodeList[node].GetComponent<Collider>();
+        car.SendMessage("OnTriggerEnter", collider);
+        EngineHost.Frame();
+        car.SendMessage("OnTriggerExit", collider);
+    }
+
+    /// <summary>
+    /// The player drives the given laps through every node, from node 1 to node 0.
+    /// </summary>
+    public static void PlayerLaps(int laps)
+    {
+        for (int lap = 0; lap < laps; lap++)
+        {
+            for (int i = 1; i <= TrackPath.nodeList.Count; i++) { Pass(Player, i % TrackPath.nodeList.Count); }
+        }
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();

@@ -36,6 +36,7 @@ public static class Program
         Click("PreviousB");
         ShowCar();
         Click("SelectB");
+        ShowCar();
         Click("StartB");
         EngineHost.Frame();
         Scene();

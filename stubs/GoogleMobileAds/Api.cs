@@ -36,20 +36,13 @@ namespace GoogleMobileAds.Api
     public class BannerView
     {
         /// <summary>
-        /// Host-side: what the banner was made with and asked for.
+        /// Host-side: where the banner shows and what it was asked for.
         /// </summary>
-        public string AdUnitId;
-        public AdSize Size;
         public AdPosition Position;
         public AdRequest Request;
         public bool IsDestroyed;
 
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
-        {
-            AdUnitId = adUnitId;
-            Size = adSize;
-            Position = position;
-        }
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { Position = position; }
 
         public void LoadAd(AdRequest request) { Request = request; }
 
@@ -66,18 +59,13 @@ namespace GoogleMobileAds.Api
         /// <summary>
         /// Host-side: what the ad was asked for, and how often it was shown.
         /// </summary>
-        public string AdUnitId;
         public AdRequest Request;
         public int ShowCount;
         bool destroyed;
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public InterstitialAd(string adUnitId)
-        {
-            AdUnitId = adUnitId;
-            Made.Add(this);
-        }
+        public InterstitialAd(string adUnitId) { Made.Add(this); }
 
         public void LoadAd(AdRequest request) { Request = request; }
 

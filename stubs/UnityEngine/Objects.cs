@@ -20,7 +20,7 @@ namespace UnityEngine
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject source = original as GameObject ?? (original as Component).gameObject;
+            GameObject source = (GameObject)(Object)original;
             Dictionary<object, object> copies = new Dictionary<object, object>();
             GameObject copy = source.copyTree(null, copies);
             copy.name = source.name + "(Clone)";
@@ -41,7 +41,7 @@ namespace UnityEngine
                 }
             }
             EngineHost.awakeTree(copy);
-            return original is GameObject ? copy as T : copies[original] as T;
+            return copy as T;
         }
 
         /// <summary>
@@ -65,8 +65,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         /// <summary>
         /// Adds a Transform, or a RectTransform when it is among the component types, then the
         /// other component types. A new object is in the scene.
@@ -84,7 +82,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return ownTransform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
@@ -217,12 +214,10 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
 
         public bool CompareTag(string tag) { return owner.tag == tag; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
 
@@ -248,8 +243,6 @@ namespace UnityEngine
             b.started = false;
             return b;
         }
-
-        internal bool hasMethod(string name) { return findMethod(GetType(), name) != null; }
 
         internal void callMethod(string name, object value = null)
         {

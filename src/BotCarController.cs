@@ -246,12 +246,14 @@ public class BotCarController:MonoBehaviour {
 
         //forward front sensor
         if (avoidMultiplier == 0) {
-            // This runs only when the side hits cancel out or both sides are clear. The side is
-            // then chosen from the hit normal's x sign.
+            // This runs only when the side hits cancel out or both sides are clear. The ray starts
+            // back in the middle, and the side is chosen from the hit normal's sign along the car's
+            // right.
+            sensorStartPoint += transform.right * frontSideSensorPosition;
             if (Physics.Raycast(sensorStartPoint, transform.forward, out hit, sensorLength)) {
                 if (!hit.collider.CompareTag("Dirt") && !hit.collider.CompareTag("Tracker") && !hit.collider.CompareTag("node")) {
                     avoiding = true;
-                    if (hit.normal.x < 0) {
+                    if (Vector3.Dot(hit.normal, transform.right) < 0) {
                         avoidMultiplier = -1;
                     } else {
                         avoidMultiplier = +1;

@@ -27,7 +27,7 @@ public class LapTimeManager : MonoBehaviour {
 	void Update () {
         // milliCount holds tenths of a second, because deltaTime × 10 adds 1 per 0.1 s.
         milliCount += Time.deltaTime * 10;
-        milliText.text = string.Empty + milliCount.ToString("f0");
+        milliText.text = string.Empty + (int)milliCount;
         if (milliCount >= 10) {
             milliCount = 0;
             secCount++;
@@ -66,7 +66,7 @@ public class LapTimeManager : MonoBehaviour {
         } else {
             min = string.Empty + minCount;
         }
-        return min + "," + sec + "," + milliCount.ToString("f0");
+        return min + "," + sec + "," + (int)milliCount;
     }
 
 }

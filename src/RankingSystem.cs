@@ -152,10 +152,17 @@ public class RankingSystem : MonoBehaviour
                     else if (getNodePosition(getNearestNode(cars[x])) > getNodePosition(getNearestNode(cars[x - 1])))
                     {
 
-                        // For two bots on different nodes, a swap happens only when the rear car
-                        // is nearest the last node, the front car is nearest node 0, and the rear
-                        // car is closer to node 0.
-                        if (cars[x].CompareTag("Bot") && cars[x - 1].CompareTag("Bot"))
+                        // The rear car is nearest a higher node, so it moves ahead, except in the
+                        // wrap case: the rear car nearest the last node and the front car nearest
+                        // node 0. There, two bots swap only when the rear car is closer to node 0.
+                        if (getNodePosition(getNearestNode(cars[x])) != TrackPath.nodeList.Count - 1 || getNodePosition(getNearestNode(cars[x - 1])) != 0)
+                        {
+                            ordering = true;
+                            Transform temp = cars[x - 1];
+                            cars[x - 1] = cars[x];
+                            cars[x] = temp;
+                        }
+                        else if (cars[x].CompareTag("Bot") && cars[x - 1].CompareTag("Bot"))
                         {
                             if (getNodePosition(getNearestNode(cars[x])) == TrackPath.nodeList.Count - 1 && getNodePosition(getNearestNode(cars[x - 1])) == 0 &&
                             Vector3.Distance(cars[x].position, TrackPath.nodeList[0].position) < Vector3.Distance(cars[x - 1].position, TrackPath.nodeList[0].position))

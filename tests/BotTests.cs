@@ -84,11 +84,12 @@ public class BotTests
             TestGame.Find("Bot1").transform.position = node3 + (node4 - node3) * 0.1f;
             TestGame.Find("Bot2").transform.position = node3 + (node4 - node3) * 0.4f;
             TestGame.Find("Bot3").transform.position = GameScenes.NodePosition(6);
-            TestGame.PlayerLaps(1);
-
+            EngineHost.Frame();
             var racers = TestGame.Find("TrackScripts").GetComponent<RankingSystem>().getRacers();
-            Assert.Equal("Player", racers[0].name);
-            Assert.True(racers.FindIndex(r => r.name == "Bot2") < racers.FindIndex(r => r.name == "Bot1"));
+            Assert.Equal(new[] { "Bot3", "Bot2", "Bot1", "Player" }, racers.Select(r => r.name));
+
+            TestGame.PlayerLaps(1);
+            Assert.Equal(new[] { "Player", "Bot3", "Bot2", "Bot1" }, racers.Select(r => r.name));
             Transform list = TestGame.Find("LiveRanks").transform;
             Text[] names = list.GetComponentsInChildren<Text>().Where(t => t.name == "rankName").ToArray();
             Assert.Equal(racers.Select(r => r.CompareTag("Player") ? "YOU" : r.name), names.Select(t => t.text));

@@ -14,9 +14,9 @@ public class LapTimerTests
             {
                 GameScenes.Make(text, timer.transform, typeof(UnityEngine.UI.Text));
             }
-            EngineHost.Run(65.5f);
+            EngineHost.Run(65.95f);
 
-            Assert.StartsWith("01,05,", LapTimeManager.getPlayerTimeString());
+            Assert.Equal("01,05,9", LapTimeManager.getPlayerTimeString());
             Assert.Equal("01:", GameObject.Find("MinLapTime").GetComponent<UnityEngine.UI.Text>().text);
         }
     }

@@ -39,8 +39,7 @@ public class AdManager
 
 	public void requestInterstitial()
 	{
-		string iosAdUnit = "ca-app-pub-0000000000000000/INTERSTITIAL_AD_UNIT_ID";
-		string adUnitId = iosAdUnit;
+		string adUnitId = "ca-app-pub-0000000000000000/INTERSTITIAL_AD_UNIT_ID";
 		this.interstitial = new GoogleMobileAds.Api.InterstitialAd(adUnitId);
 		this.interstitial.OnAdClosed += this.Interstitial_OnAdClosed;
 		this.request = null;

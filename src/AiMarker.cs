@@ -16,7 +16,7 @@ public class AiMarker : MonoBehaviour {
         // markers[i] staying paired.
         markers = new GameObject[bots.Length];
         for (int i = 0; i < bots.Length; i++) {
-            markers[i] = Instantiate(markerPref) as GameObject;
+            markers[i] = Instantiate(markerPref);
             markers[i].GetComponent<Image>().color = bots[i].GetComponent<RacerColor>().colorIdentity;
             // The marker is anchored 3 units above the bot's pivot, so it floats over the car
             // rather than at its base.

@@ -32,14 +32,14 @@ public class RaceOver : MonoBehaviour
             List<Transform> racers = GameObject.FindGameObjectWithTag("Player").GetComponent<LapManager>().RacersList;
 
 
-            Vector3 parentPos = (Vector3)finalRanksLinePrefab.GetComponent<RectTransform>().anchoredPosition;
+            Vector3 parentPos = finalRanksLinePrefab.GetComponent<RectTransform>().anchoredPosition;
 
             // If no racer is tagged Player, this stays -1 and the title shows "#-1".
             int playerRank = -1;
             for (int i = 0; i < racers.Count; i++)
             {
 
-                ranksline = Instantiate(finalRanksLinePrefab) as GameObject;
+                ranksline = Instantiate(finalRanksLinePrefab);
 
                 Image rankIcon = ranksline.transform.Find("rankIcon").GetComponent<Image>();
                 

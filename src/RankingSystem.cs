@@ -52,12 +52,12 @@ public class RankingSystem : MonoBehaviour
 
         // The first line uses the prefab's own anchored position. Each later line sits 55 units
         // lower: with a prefab y of 0, lines go at 0, -55, -110.
-        parentPos = (Vector3)rankslinePrefab.GetComponent<RectTransform>().anchoredPosition;
+        parentPos = rankslinePrefab.GetComponent<RectTransform>().anchoredPosition;
 
         for (int i = 0; i < cars.Count; i++)
         {
 
-            ranksline = Instantiate(rankslinePrefab) as GameObject;
+            ranksline = Instantiate(rankslinePrefab);
             Transform rankIcon = ranksline.transform.Find("rankIcon");
             rankIcon.GetComponent<Image>().color = cars[i].GetComponent<RacerColor>().colorIdentity;
 

@@ -73,19 +73,19 @@ public class RespawnPlayer : MonoBehaviour
     /// </summary>
     public void Respawn()
     {
-        int activePonit = gameObject.GetComponent<LapManager>().ActivePoint;
+        int activePoint = gameObject.GetComponent<LapManager>().ActivePoint;
         //put the car on the track path point before the active one
-        if (activePonit == 0)
+        if (activePoint == 0)
         {
             // An ActivePoint of 0 wraps back to the last node.
             transform.position = nodeList[nodeList.Count - 1].position;
         }
         else
         {
-            transform.position = nodeList[activePonit - 1].position;
+            transform.position = nodeList[activePoint - 1].position;
         }
 
-        transform.LookAt(nodeList[activePonit].position);
+        transform.LookAt(nodeList[activePoint].position);
 
         //reset the speed
         GetComponent<CarController>().SpeedTextUi.text = "0 Km/h ";

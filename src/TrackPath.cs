@@ -27,13 +27,13 @@ public class TrackPath : MonoBehaviour
         {
             // Times are stored as three comma-separated parts: "1,05,32" shows as "1:05.32". Fewer
             // than three parts throws.
-            string[] pime = track.besttime.Split(',');
-            GameObject.FindGameObjectWithTag("bestlaptime").GetComponent<Text>().text = pime[0] + ":" + pime[1] + "." + pime[2];
+            string[] timeParts = track.besttime.Split(',');
+            GameObject.FindGameObjectWithTag("bestlaptime").GetComponent<Text>().text = timeParts[0] + ":" + timeParts[1] + "." + timeParts[2];
         }
         else
         {
-            string[] pime = track.playertime.Split(',');
-            GameObject.FindGameObjectWithTag("bestlaptime").GetComponent<Text>().text = pime[0] + ":" + pime[1] + "." + pime[2];
+            string[] timeParts = track.playertime.Split(',');
+            GameObject.FindGameObjectWithTag("bestlaptime").GetComponent<Text>().text = timeParts[0] + ":" + timeParts[1] + "." + timeParts[2];
         }
 
         // Child order in the hierarchy gives the node order used for ranking and respawn.

@@ -25,7 +25,7 @@ public class CarSelection : MonoBehaviour
     public Image imgCheckmark;
 
     Object[] carsArray;
-    GameObject[] carsArray2;
+    GameObject[] carModels;
     int selectedCarIndex;
     int currentCar;
 
@@ -36,7 +36,7 @@ public class CarSelection : MonoBehaviour
         
 
         carsArray = Resources.LoadAll("PlayerCars", typeof(GameObject));
-        carsArray2 = new GameObject[carsArray.Length];
+        carModels = new GameObject[carsArray.Length];
 
         menuMusic = GameObject.FindGameObjectWithTag("music").GetComponent<AudioSource>();
         menuMusic.volume = PlayerPrefs.GetFloat("musicVolume");
@@ -95,17 +95,17 @@ public class CarSelection : MonoBehaviour
 
             }
 
-            carsArray2[i] = temp;
+            carModels[i] = temp;
             // mobileInput is turned off on each display model.
-            carsArray2[i].GetComponent<CarController>().mobileInput = false;
+            carModels[i].GetComponent<CarController>().mobileInput = false;
 
-            carsArray2[i].transform.SetParent(transform);
+            carModels[i].transform.SetParent(transform);
         }
 
 
         //handling buttons
-        GameObject.Find("NextB").GetComponent<Button>().onClick.AddListener(delegate { switchCarZ(1); });
-        GameObject.Find("PreviousB").GetComponent<Button>().onClick.AddListener(delegate { switchCarZ(-1); });
+        GameObject.Find("NextB").GetComponent<Button>().onClick.AddListener(delegate { switchCar(1); });
+        GameObject.Find("PreviousB").GetComponent<Button>().onClick.AddListener(delegate { switchCar(-1); });
         GameObject.Find("SelectB").GetComponent<Button>().onClick.AddListener(selectCar);
         GameObject.Find("StartB").GetComponent<Button>().onClick.AddListener(startGame);
 
@@ -124,7 +124,7 @@ public class CarSelection : MonoBehaviour
         if (currentCar != selectedCarIndex)
         {
 
-            new dbManager().selectCar(carsArray2[currentCar].name);
+            new dbManager().selectCar(carModels[currentCar].name);
 
             imgCheckmark.color = new Color(0.2f, 0.79f, 0.2f);
 
@@ -137,13 +137,13 @@ public class CarSelection : MonoBehaviour
     /// <summary>
     /// Stays in range only because setUiDynamic disables the arrow at each end.
     /// </summary>
-    void switchCarZ(int index)
+    void switchCar(int step)
     {
-        carsArray2[currentCar].SetActive(false);
+        carModels[currentCar].SetActive(false);
 
-        currentCar += index;
+        currentCar += step;
 
-        carsArray2[currentCar].SetActive(true);
+        carModels[currentCar].SetActive(true);
         setUiDynamic();
 
     }
@@ -168,7 +168,7 @@ public class CarSelection : MonoBehaviour
             GameObject.Find("PreviousB").transform.Find("ImageArrow").GetComponent<Image>().color = new Color(1.0f, 0.785f, 0.0f, 1.0f);
         }
 
-        if (currentCar == carsArray2.Length - 1)
+        if (currentCar == carModels.Length - 1)
         {
             GameObject.Find("NextB").GetComponent<Button>().interactable = false;
             GameObject.Find("NextB").transform.Find("ImageArrow").GetComponent<Image>().color = new Color(1.0f, 0.785f, 0.0f, 0.6f);
@@ -182,7 +182,7 @@ public class CarSelection : MonoBehaviour
         }
 
         //handling lock dynamic UI
-        CarClass carClassed = new dbManager().getCarByID(carsArray2[currentCar].name);
+        CarClass carClassed = new dbManager().getCarByID(carModels[currentCar].name);
         // A carStars value of 0 or less means the car is free, so the star count is hidden.
         int playerTotalStars = new dbManager().getTotalScore();
 

@@ -44,7 +44,7 @@ public class BotCarController:MonoBehaviour {
 
     public float speed;
 
-    Rigidbody playerRigidbody;
+    Rigidbody botRigidbody;
     Transform thisTransform;
     public Transform centerOfMassTransform;
 
@@ -86,11 +86,11 @@ public class BotCarController:MonoBehaviour {
         Physics.defaultSolverIterations = 24;
         thisTransform = transform;
 
-        playerRigidbody = GetComponent<Rigidbody>();
+        botRigidbody = GetComponent<Rigidbody>();
 
         //Find the center of mass, rotate the CenterOfMass game object to position it at a lower center point frame the bottom of the car, this will help prevent vehicle rotation rollover.
         if (centerOfMassTransform != null) {
-            playerRigidbody.centerOfMass = centerOfMassTransform.transform.localPosition;
+            botRigidbody.centerOfMass = centerOfMassTransform.transform.localPosition;
         } else if (centerOfMassTransform == null) {
             Debug.LogError("You need to find the Center Of Mass object and assign it to the CarController.cs script");
         }
@@ -156,10 +156,10 @@ public class BotCarController:MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
-        if (playerRigidbody != null) {
+        if (botRigidbody != null) {
             // 2.237 converts m/s to mph. FixedUpdate overwrites this with signed forward speed in
             // m/s, and the stuck check uses that value.
-            speed = (playerRigidbody.velocity.magnitude * 2.237f);
+            speed = (botRigidbody.velocity.magnitude * 2.237f);
         }
     }
 
@@ -356,7 +356,7 @@ public class BotCarController:MonoBehaviour {
     void ApplyDownForce() {
         // Downforce grows with speed squared: 3.0 × (10 m/s)² = 300 N, pressing the car down at
         // its pivot.
-        force = downForce * playerRigidbody.velocity.sqrMagnitude;
-        playerRigidbody.AddForceAtPosition(force * -thisTransform.up, thisTransform.position);
+        force = downForce * botRigidbody.velocity.sqrMagnitude;
+        botRigidbody.AddForceAtPosition(force * -thisTransform.up, thisTransform.position);
     }
 }

@@ -7,7 +7,7 @@ public class SoundManager : MonoBehaviour {
     GameObject[] musicArray;
 
     Object[] raceOverMusic;
-    GameObject mm;
+    GameObject raceOverMusicObject;
 
     AudioSource activeMusic;
 
@@ -30,9 +30,9 @@ public class SoundManager : MonoBehaviour {
 
         raceOverMusic = Resources.LoadAll("RaceOverMusic", typeof(GameObject));
         // Only the first RaceOver prefab is used, so at least one must exist.
-        mm = (GameObject)Instantiate(raceOverMusic[0]);
-        mm.GetComponent<AudioSource>().volume = PlayerPrefs.GetFloat("musicVolume");
-        mm.transform.SetParent(Camera.main.transform);
+        raceOverMusicObject = (GameObject)Instantiate(raceOverMusic[0]);
+        raceOverMusicObject.GetComponent<AudioSource>().volume = PlayerPrefs.GetFloat("musicVolume");
+        raceOverMusicObject.transform.SetParent(Camera.main.transform);
     }
         
     void Update () {
@@ -73,6 +73,6 @@ public class SoundManager : MonoBehaviour {
 
     public void raceOverPlayMusic()
     {
-        mm.GetComponent<AudioSource>().Play();
+        raceOverMusicObject.GetComponent<AudioSource>().Play();
     }
 }
